@@ -1,0 +1,3 @@
+namespace Agilent.B1500.Test.Methods.TracerTest
+{
+}

@@ -1,0 +1,25 @@
+using System;
+
+using Agilent.B1500.Library;
+
+namespace Agilent.B1500.Test.Methods.TracerTest
+{
+  public class IvTracerTestProvider : TracerTestProvider
+  {
+    public IvTracerTestProvider() : base(new IvTracerTestProfile()){}
+
+    public override object Clone() { return this; }
+    public override TracerTestSetup CreateSetup() { return new IvTracerTestSetup(Instrumentation.Models.TalroBex.Primitives.Setup.GlobalContext); }
+    public override TracerTestSetup CreateSetup(String name, Transport.TracerTestSetup package)
+    {
+      // A package made for another provider gives null instead of throwing, so callers can try
+      // each provider in turn.
+      if (Typesafe.ThrowForNull(package).Name != Agilent.B1500.Test.Methods.TracerTest.IvTracerTestProfile.Name)
+        return null; // The package is not for this provider.
+      IvTracerTestSetup setup = new IvTracerTestSetup();
+      // The setup is named after the package's profile name, not after the name argument.
+      setup.Import(Typesafe.ThrowForNull(package).Name, package);
+      return setup;
+    }
+  }
+}

@@ -1,0 +1,7 @@
+using Agilent.B1500.DataModels;
+using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives.ServiceInterface;
+using Agilent.B1500.Instrumentation.Models.Generic.Intrinsics;
+
+namespace Agilent.B1500.Test.Methods.TracerTest
+{
+}
