@@ -6,9 +6,9 @@ using Agilent.B1500.Library;
 
 namespace Agilent.B1500.Test.Methods.TracerTest
 {
-    class Typesafe
+    static class Typesafe
     {
-        public static T Cast<T>(T x)
+        public static T Cast<T>(this T x)
         {
             return x;
         }
@@ -18,7 +18,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         /// A value type never compares equal to null here, so only null references and null
         /// nullables throw.
         /// </summary>
-        public static T ThrowForNull<T>(T x)
+        public static T ThrowForNull<T>(this T x)
         {
             if (x == null) { throw new ArgumentNullException(); }
 
