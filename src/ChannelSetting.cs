@@ -1,4 +1,4 @@
-using Agilent.B1500.Instrumentation.Models.TalroBex.Primitives;
+using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives;
 using Agilent.B1500.InterOpModels;
 using Agilent.B1500.Nls;
 using Agilent.B1500.Transport;

@@ -1,5 +1,5 @@
 using System;
-using Agilent.B1500.Instrumentation.Models.TalroBex.Intrinsics;
+using Agilent.B1500.Instrumentation.Models.AgB1500A.Intrinsics;
 
 namespace Agilent.B1500.Test.Methods.TracerTest
 {

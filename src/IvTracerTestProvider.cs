@@ -9,7 +9,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
     public IvTracerTestProvider() : base(new IvTracerTestProfile()){}
 
     public override object Clone() { return this; }
-    public override TracerTestSetup CreateSetup() { return new IvTracerTestSetup(Instrumentation.Models.TalroBex.Primitives.Setup.GlobalContext); }
+    public override TracerTestSetup CreateSetup() { return new IvTracerTestSetup(Instrumentation.Models.AgB1500A.Primitives.Setup.GlobalContext); }
     public override TracerTestSetup CreateSetup(String name, Transport.TracerTestSetup package)
     {
       // A package made for another provider gives null instead of throwing, so callers can try

@@ -4,7 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 
-using Agilent.B1500.Instrumentation.Models.TalroBex.Primitives;
+using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives;
 using Agilent.B1500.Library.ServiceInterface;
 using Agilent.B1500.Library;
 using Agilent.B1500.Test.Methods.TracerTest.ServiceInterface;

@@ -1,5 +1,5 @@
 using Agilent.B1500.DataModels;
-using Agilent.B1500.Instrumentation.Models.TalroBex.Primitives;
+using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives;
 using Agilent.B1500.InterOpModels;
 using Agilent.B1500.Test.Methods.TracerTest.ServiceInterface;
 

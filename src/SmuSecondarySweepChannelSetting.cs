@@ -420,7 +420,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
 			}
 
-            if ( LimitationByPolarity.Disabled != this.GetLimitationByPolarity() )
+            if ( LimitationByPolarity.None != this.GetLimitationByPolarity() )
             {
                 IElementWriter<LimitationByPolarity> limitnoPreIo=null;
                 set.Get(xfer.Entry.LimitationByPolarity.ToString(),ref limitnoPreIo);

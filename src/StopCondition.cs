@@ -60,7 +60,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
         #endregion
 
-        protected override void CollectSetting(System.Collections.Generic.List<SIM.Generic.Primitives.ICommandCache> commands)
+        protected override void CollectSetting(System.Collections.Generic.List<ICommandCache> commands)
         {
         }
 

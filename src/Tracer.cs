@@ -2,9 +2,9 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 {
 	using Agilent.B1500.DataModels;
 	using Agilent.B1500.InterOpModels;
-	using Agilent.B1500.Instrumentation.Models.TalroBex.Intrinsics;
-	using Agilent.B1500.Instrumentation.Models.TalroBex.Primitives;
-	using Agilent.B1500.Instrumentation.Models.TalroBex.Primitives.ServiceInterface;
+	using Agilent.B1500.Instrumentation.Models.AgB1500A.Intrinsics;
+	using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives;
+	using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives.ServiceInterface;
 	using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 	using Agilent.B1500.Test.Methods.TracerTest.ServiceInterface;
 	using Agilent.B1500.Transport;

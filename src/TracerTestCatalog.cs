@@ -48,7 +48,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         /// after the envelope title. Returns null if the envelope has no tracer setup or no
         /// provider accepts it.
         /// </summary>
-        public TracerTestSetup ImportSetup(TestSetup envelope)
+        public TracerTestSetup ImportSetup(Transport.TestSetup envelope)
         {
             Throw.ForNull(envelope);
             try

@@ -1,6 +1,6 @@
 using System;
 
-using Agilent.B1500.Instrumentation.Models.TalroBex.Primitives;
+using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives;
 using Agilent.B1500.InterOpModels;
 using Agilent.B1500.Library.ServiceInterface;
 using Agilent.B1500.Library;
