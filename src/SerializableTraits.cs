@@ -5,8 +5,6 @@ using System.Xml.Serialization;
 using Agilent.B1500.Library;
 using Agilent.B1500.Library.ServiceInterface;
 using Agilent.B1500.DataModels;
-using Agilent.B1500.DataModels.FunctionData;
-using Agilent.B1500.InterOpModels.CapabilityInfo;
 using Agilent.B1500.Test.Methods;
 using Agilent.B1500.Test.Methods.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;

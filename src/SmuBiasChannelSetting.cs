@@ -10,7 +10,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 	using Agilent.B1500.Instrumentation.Models.Spa.Primitives;
 	using Agilent.B1500.Transport;
 
-	public abstract class SmuBiasChannelSetting : ChannelSetting<Smu>, ISmuBiasChannelSetting, ISmuOperationRangePredicate, IOutputOrderPredicate, ISmuDirectSamplingOperator, ISmuDirectSampling, IPolarityFilter
+	public abstract class SmuBiasChannelSetting : ChannelSetting<Smu>, ISmuBiasChannelSetting, ISmuOperationRangePredicate, IOutputOrderPredicate, ISmuDataSelector, ISmuDirectSamplingOperator, ISmuDirectSampling, IPolarityFilter
 	{
 		// optional commands
 		Command<Ssrx> ssrx = null;

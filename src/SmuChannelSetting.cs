@@ -75,3 +75,76 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         void ActForFunctionSwap(SmuChannelAssignment assigned, ServiceInterface.SmuOutputFunction released);
     }
 }
+
+namespace Agilent.B1500.Test.Methods.TracerTest
+{
+    using System.Collections.Specialized;
+    using Agilent.B1500.Instrumentation.Models.AgB1500A.Intrinsics;
+    using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives;
+    using Agilent.B1500.Instrumentation.Models.Spa.Primitives;
+    using Agilent.B1500.Test.Methods.TracerTest.ServiceInterface;
+
+    /// <summary>
+    /// Binds a channel assignment to the setting that drives its unit. The null channel setting
+    /// stands for a function no channel has.
+    /// </summary>
+    public class SmuChannelSetting : ISmuChannelUnitSetting
+    {
+        public static readonly ISmuChannelUnitSetting Null = new SmuChannelSetting(null, null, null);
+
+        private readonly ISetupContext context;
+        private readonly SmuChannelAssignment assignment;
+        private readonly ChannelSetting<Smu> setting;
+
+        public SmuChannelSetting(ISetupContext context, SmuChannelAssignment assignment, ChannelSetting<Smu> setting)
+        {
+            this.context = context;
+            this.assignment = assignment;
+            this.setting = setting;
+        }
+
+        public bool IsNull { get { return this.assignment == null; } }
+
+        public SmuChannelAssignment Assignment { get { return this.assignment; } }
+
+        public ChannelSetting<Smu> Setting { get { return this.setting; } }
+
+        public SmuDescriptor Unit { get { return this.assignment.Unit; } }
+
+        public int OutputOrder { get { return ((ISmuDataSelector)this.setting).OutputOrder; } }
+
+        public SmuOutputMode OutputMode { get { return this.assignment.Mode; } }
+
+        public SmuOutputFunction OutputFunction { get { return this.assignment.Function; } }
+
+        public ISmuChannelUnitSetting Assign(SmuDescriptor unit) { this.assignment.Unit = unit; return this; }
+
+        /// <summary>
+        /// Moves the setting to the unit the assignment names.
+        /// </summary>
+        public ISmuChannelUnitSetting SyncUnitAssignment() { this.setting.Assign(this.context.Configuration.Map[this.assignment.Unit]); return this; }
+
+        public ISmuChannelUnitSetting AssignOutputOrder(int value) { ((ISmuDataSelector)this.setting).OutputOrder = value; return this; }
+
+        public ISmuChannelUnitSetting Assign(SmuOutputMode outputMode) { this.assignment.Mode = outputMode; return this; }
+
+        /// <summary>
+        /// Asks the channel for the data among those named that are its voltage or current.
+        /// </summary>
+        public void Collect(StringCollection data, List<KeyValuePair<Channel, ChannelDataDecoder[]>> decoderEntries, List<ChannelDataGenerator> generators)
+        {
+            if (this.IsNull) return;
+            ISmuDataSelector selector = (ISmuDataSelector)this.setting;
+            bool v = data.Contains(this.assignment.VName), i = data.Contains(this.assignment.IName);
+            Channel channel;
+            ChannelDataDecoder[] decoders;
+            ChannelDataGenerator generator;
+            if (v && i) selector.SelectVI(new DatumDescriptor(this.assignment.VName), new DatumDescriptor(this.assignment.IName), out channel, out decoders, out generator);
+            else if (v) selector.SelectV(new DatumDescriptor(this.assignment.VName), out channel, out decoders, out generator);
+            else if (i) selector.SelectI(new DatumDescriptor(this.assignment.IName), out channel, out decoders, out generator);
+            else return;
+            decoderEntries.Add(new KeyValuePair<Channel, ChannelDataDecoder[]>(channel, decoders));
+            if (generator != null) generators.Add(generator);
+        }
+    }
+}

@@ -350,6 +350,39 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
         }
     }
 
+    /// <summary>
+    /// Samples a voltage-forcing SMU directly: the current on the compliance side, the voltage on
+    /// the force side; the twin of <see cref="SmuVIDirectSampler"/>.
+    /// </summary>
+    public class SmuIVDirectSampler : SmuDirectSampler {
+
+        private DataFmt1XBin8BReader monitor;
+
+        public SmuIVDirectSampler(ISetupContext context, Smu smu)
+            : base(context, smu) {
+            this.monitor = new DataFmt1XBin8BReader(Typesafe.ThrowForNull(context).Cuio, CreateDataDecoders(Typesafe.ThrowForNull(smu)));
+        }
+
+        protected override DataFmt1XBin8BReader Monitor {
+            get { return this.monitor; }
+        }
+
+        protected override void ConformToUnit(Smu unit) {
+            base.ConformToUnit(unit);
+            this.monitor = new DataFmt1XBin8BReader(this.cuio, CreateDataDecoders(unit));
+        }
+
+        protected override void Sample(IQualifiedDouble time, IQualifiedDouble complianceSide, IQualifiedDouble forceSide, IList<Sample<IQualifiedDouble, IQualifiedDouble>> voltage, IList<Sample<IQualifiedDouble, IQualifiedDouble>> current) {
+            voltage.Add(new Sample<IQualifiedDouble, IQualifiedDouble>(time, forceSide));
+            current.Add(new Sample<IQualifiedDouble, IQualifiedDouble>(time, complianceSide));
+        }
+
+        private static ChannelDataDecoder[] CreateDataDecoders(Smu smu) {
+            // Current (compliance side) before voltage (force side).
+            return new[] { CreateImDataDecoder(smu), CreateVmDataDecoder(smu) };
+        }
+    }
+
     public class SmuIVDirectSamplerFactory : ISmuDirectSamplerFactory {
 
         ISmuDirectSampler ISmuDirectSamplerFactory.Create(ISetupContext context, Smu unit) {

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 
 namespace Agilent.B1500.Test.Methods.TracerTest
 {
-	public abstract class SmuPrimarySweepChannelSetting : ChannelSetting<Smu>, ISmuPrimarySweepChannelSetting, ISmuOperationRangePredicate, IOutputOrderPredicate, ISmuDirectSamplingOperator, ISmuDirectSampling, IPolarityFilter
+	public abstract class SmuPrimarySweepChannelSetting : ChannelSetting<Smu>, ISmuPrimarySweepChannelSetting, ISmuOperationRangePredicate, IOutputOrderPredicate, ISmuDataSelector, ISmuDirectSamplingOperator, ISmuDirectSampling, IPolarityFilter
 	{
 		// Predicators
 		#region IV Sweep Setting Predicators

@@ -11,7 +11,6 @@ using Agilent.B1500.Library;
 using Agilent.B1500.Nls;
 using Agilent.B1500.Test.Methods.ServiceInterface;
 using Agilent.B1500.Test.Methods.TracerTest.ServiceInterface;
-using Agilent.B1500.Test.Methods.ServiceInterface.Editable;
 using Agilent.B1500.Test.Methods.TracerTest;
 using Agilent.B1500;
 

@@ -5,7 +5,6 @@ using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.AgB1500A.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives;
 using Agilent.B1500.Instrumentation.Models.Generic.Intrinsics;
-using Agilent.B1500.Library.Foundation;
 using Agilent.B1500.Test.Methods.TracerTest.ServiceInterface;
 using Agilent.B1500.Transport;
 

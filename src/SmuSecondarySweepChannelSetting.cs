@@ -16,7 +16,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 	/// the sweep-wide source range, compliance range, output voltage comparison, output order and
 	/// direct sampling, and Zero holds the user compliance.
 	/// </summary>
-	public abstract class SmuSecondarySweepChannelSetting: ChannelSetting<Smu>, ISmuSecondarySweepChannelSetting, ISmuOperationRangePredicate, IOutputOrderPredicate, ISmuDirectSamplingOperator, ISmuDirectSampling, IPolarityFilter
+	public abstract class SmuSecondarySweepChannelSetting: ChannelSetting<Smu>, ISmuSecondarySweepChannelSetting, ISmuOperationRangePredicate, IOutputOrderPredicate, ISmuDataSelector, ISmuDirectSamplingOperator, ISmuDirectSampling, IPolarityFilter
 	{
 		protected readonly IStepSetting stepping;
 

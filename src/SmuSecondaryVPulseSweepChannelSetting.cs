@@ -3,7 +3,6 @@ namespace Agilent.B1500.Test.Methods.TracerTest
     using System;
     using System.Collections.Generic;
     using AttrTools;
-    using AttrTools.Collections;
     using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives;
     using Agilent.B1500.Instrumentation.Models.AgB1500A.Intrinsics;
     using Agilent.B1500.DataModels;

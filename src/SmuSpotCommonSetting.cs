@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.Generic.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives;
-using Agilent.B1500.Library.Foundation;
 using Agilent.B1500.Instrumentation.Models.AgB1500A.Intrinsics;
 
 namespace Agilent.B1500.Test.Methods.TracerTest {

@@ -2,7 +2,6 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 {
     using System.Collections.Generic;
     using AttrTools;
-    using AttrTools.Collections;
     using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives;
     using Agilent.B1500.Instrumentation.Models.AgB1500A.Intrinsics;
 

@@ -1,6 +1,7 @@
 namespace Agilent.B1500.Test.Methods.TracerTest
 {
     using System;
+    using Agilent.B1500.Instrumentation.Models.AgB1500A.Intrinsics;
     using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives;
 
     /// <summary>

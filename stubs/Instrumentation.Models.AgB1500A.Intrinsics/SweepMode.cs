@@ -1,18 +1,19 @@
 // Stand-in for the instrument layer's SweepMode: the sweep mode parameter of the sweep commands,
-// coded 1 linear single, 2 log single, 3 linear double, 4 log double.
+// coded 1 linear single, 2 log single, 3 linear double, 4 log double. The kind of sweep shows in
+// the subclass: LinearSweepMode, LogSweepMode and their double (there-and-back) forms.
 using System;
 using Agilent.B1500.Instrumentation.Models.Generic.Intrinsics;
 
 namespace Agilent.B1500.Instrumentation.Models.AgB1500A.Intrinsics
 {
-    public sealed class SweepMode : MbrIntegralAsciiCommandParameter
+    public abstract class SweepMode : MbrIntegralAsciiCommandParameter
     {
-        public static readonly SweepMode LinearSingle = new SweepMode(1);
-        public static readonly SweepMode LogSingle = new SweepMode(2);
-        public static readonly SweepMode LinearDouble = new SweepMode(3);
-        public static readonly SweepMode LogDouble = new SweepMode(4);
+        public static readonly SweepMode LinearSingle = new LinearSweepMode(1);
+        public static readonly SweepMode LogSingle = new LogSweepMode(2);
+        public static readonly SweepMode LinearDouble = new LinearDoubleSweepMode(3);
+        public static readonly SweepMode LogDouble = new LogDoubleSweepMode(4);
 
-        private SweepMode(int code) : base(code) { }
+        internal SweepMode(int code) : base(code) { }
 
         public static SweepMode Decode(int code)
         {

@@ -16,5 +16,7 @@ namespace Agilent.B1500.Instrumentation.Models.Generic.Intrinsics
         }
 
         public override int GetHashCode() { return this.code; }
+
+        public override string ToString() { return this.code.ToString(System.Globalization.CultureInfo.InvariantCulture); }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the host's Library.ModuleBinding: refers to a function module by its id.
+// Stand-in for the host's Library.ModuleBinding: refers to a function module by its id and holds
+// the very module it was bound to.
 using System;
 
 namespace Agilent.B1500.Library
@@ -6,22 +7,34 @@ namespace Agilent.B1500.Library
     public class ModuleBinding
     {
         private readonly Guid moduleId;
+        private readonly FunctionModule module;
 
         public ModuleBinding() : this(Guid.Empty) { }
 
-        public ModuleBinding(FunctionModule target) : this(target.ModuleId) { }
+        public ModuleBinding(FunctionModule target)
+        {
+            this.moduleId = target.ModuleId;
+            this.module = target;
+        }
 
-        public ModuleBinding(Guid moduleId) { this.moduleId = moduleId; }
+        /// <summary>
+        /// Binds the module of the id that the store holds now, if any.
+        /// </summary>
+        public ModuleBinding(Guid moduleId)
+        {
+            this.moduleId = moduleId;
+            this.module = FunctionModule.Find(moduleId);
+        }
 
         public Guid ModuleId { get { return this.moduleId; } }
 
         /// <summary>
-        /// The module the id refers to, or null when the store holds none.
+        /// The module bound, or null when the store held none of the id.
         /// </summary>
-        protected FunctionModule FunctionModule { get { return FunctionModule.Find(this.moduleId); } }
+        protected FunctionModule FunctionModule { get { return this.module; } }
 
-        public FunctionModule Bound { get { return this.FunctionModule; } }
+        public FunctionModule Bound { get { return this.module; } }
 
-        public bool IsBindable { get { return this.FunctionModule != null; } }
+        public bool IsBindable { get { return this.module != null; } }
     }
 }

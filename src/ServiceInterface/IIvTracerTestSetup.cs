@@ -1,0 +1,7 @@
+namespace Agilent.B1500.Test.Methods.TracerTest.ServiceInterface
+{
+    public interface IIvTracerTestSetup : ITracerTestSetup
+    {
+        IIvTracer<double, double> Tracer { get; }
+    }
+}
