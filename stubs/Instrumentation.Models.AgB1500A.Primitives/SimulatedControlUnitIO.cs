@@ -146,6 +146,7 @@ namespace Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives
                 case Wnx x: return "SRC" + x.Channel;
                 case Mcpwnx x: return "SRC" + x.Channel;
                 case Mcpnt x: return "MCPNT" + x.Channel;
+                case Cmm x: return "CMM" + x.Channel;
                 case Dsmplsetup x: return "DSMPLSETUP" + x.Channel;
                 case Dsmplarm x: return "DSMPLARM" + x.Channel;
                 case Mm28 _: return "MM";
@@ -235,13 +236,16 @@ namespace Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives
             {
                 limit = Math.Min(limit, power / Math.Abs(forced));
             }
+            // In tracking mode the force side reads the source output value, not the measured one.
+            Cmm cmm = this.Setting("CMM" + channel) as Cmm;
+            bool tracking = cmm != null && cmm.Mode == Cmm.Modes.Tracking;
             if (voltage)
             {
                 double current = Math.Max(-limit, Math.Min(limit, forced / LoadResistance));
-                return new[] { current * LoadResistance, current };
+                return new[] { tracking ? forced : current * LoadResistance, current };
             }
             double measured = Math.Max(-limit, Math.Min(limit, forced * LoadResistance));
-            return new[] { measured, measured / LoadResistance };
+            return new[] { measured, tracking ? forced : measured / LoadResistance };
         }
 
         private double[][] Take(DataBlock block, ChannelDataDecoder[] columns, int maxRows)
