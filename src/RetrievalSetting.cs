@@ -143,9 +143,9 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         /// </summary>
         public int StepCount
         {
-            // Steps are counted across duplex passes, with duplexIndex added on top. For example,
-            // 5 steps, 2 duplex passes and duplex index 1 give 5*2+1 = 11.
-            get { return stepCount * duplexCount + duplexIndex; }
+            // Steps are counted across duplex passes, the same on every pass. For example, 5 steps
+            // and 2 duplex passes give 5*2 = 10.
+            get { return stepCount * duplexCount; }
         }
 
         /// <summary>
