@@ -65,7 +65,7 @@ public static class Program
         }
         catch (Exception e) when (e is XmlException || e is PackageImportFailureException)
         {
-            Console.Error.WriteLine("error: " + file + " is broken: " + e.Message + (e.InnerException == null ? string.Empty : " " + e.InnerException.Message));
+            Console.Error.WriteLine("error: " + file + " is broken: " + e.Message);
             return 1;
         }
         if (setup == null)

@@ -17,8 +17,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
       if (Typesafe.ThrowForNull(package).Name != Agilent.B1500.Test.Methods.TracerTest.IvTracerTestProfile.Name)
         return null; // The package is not for this provider.
       IvTracerTestSetup setup = new IvTracerTestSetup();
-      // The setup is named after the package's profile name, not after the name argument.
-      setup.Import(Typesafe.ThrowForNull(package).Name, package);
+      setup.Import(name, package);
       return setup;
     }
   }
