@@ -23,8 +23,8 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 		{
 			lock( sync )
 			{
-				int count = commands.Count;
-				CollectSetting( Typesafe.ThrowForNull<List<ICommandCache>>( commands ) );
+				int count = Typesafe.ThrowForNull<List<ICommandCache>>( commands ).Count;
+				CollectSetting( commands );
 				// Returns how many commands this setting appended. Entries already in the list are
 				// left untouched.
 				return commands.Count - count;
