@@ -35,12 +35,10 @@ namespace Agilent.B1500.Test.Methods.TracerTest
       tracer = new IvTracer(Typesafe.ThrowForNull(context));
       tracer.Completed += CompleteTracing;
     }
-    /// <summary>
-    /// The tracking argument is not applied here; call SetTracking afterwards to change it.
-    /// </summary>
     public IvTracerTestSetup(ISetupContext context, TraceTracking tracking) : base(new IvTracerTestSetupProfile())
     {
       tracer = new IvTracer(Typesafe.ThrowForNull(context));
+      tracer.SetTracking(tracking);
       tracer.Completed += CompleteTracing;
     }
     /// <summary>

@@ -104,21 +104,10 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 			return this;
 		}
 		/// <summary>
-		/// A null enumeration is accepted and ignored.
+		/// The enumeration, null or not, is ignored: the channels keep their sampling choice.
 		/// </summary>
 		ISmuDirectSamplingCommonOperator ISmuDirectSamplingCommonOperator.Charge(SmuDirectSamplingEnumeration enumeration)
 		{
-			if (enumeration == null)
-			{
-				return this;
-			}
-			// Each listed channel is disabled so that none of them samples while this placeholder
-			// is in use.
-			IList<KeyValuePair<ISmuDataName, ISmuDirectSamplingOperator>> entries = enumeration();
-			for (int index = 0; index < entries.Count; index++)
-			{
-				entries[index].Value.Enabled = false;
-			}
 			return this;
 		}
 		ISmuDirectSamplingCommonOperator ISmuDirectSamplingCommonOperator.Suspend()

@@ -31,11 +31,11 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
         private static double AdjustForLinearScaling(ref double a, ref double b)
         {
-            // Only an empty range is changed: 0..0 becomes -1..1, and a..a becomes -a..a.
+            // Only an empty range is changed: 0..0 becomes -1..1, and a..a becomes -|a|..|a|.
             int sgnba = Math.Sign(b - a); if (sgnba == 0)
             {
                 int sgnab = Math.Sign(a + b);
-                return sgnab == 0 ? a = -1.0 * (b = 1.0) : a = a * -1.0;
+                return sgnab == 0 ? a = -1.0 * (b = 1.0) : a = -1.0 * (b = Math.Abs(a));
             }
             return Double.NaN;
         }
@@ -69,9 +69,9 @@ namespace Agilent.B1500.Test.Methods.TracerTest
                         int sgnea = Math.Sign(b - a);
                         if (sgnea == 0)
                         {
-                            // Equal nonzero ends are spread apart by the same ratio, e.g. 2..2
-                            // becomes 0.002..2.
-                            return Math.Abs(a) > Math.Abs(b) ? b = a / LogScalingFallback.RangingRatio : a = b / LogScalingFallback.RangingRatio;
+                            // Equal nonzero ends are spread apart by the same ratio toward zero,
+                            // e.g. 2..2 becomes 0.002..2 and -2..-2 becomes -2..-0.002.
+                            return a < 0 ? b = a / LogScalingFallback.RangingRatio : a = b / LogScalingFallback.RangingRatio;
                         }
                         return Double.NaN;
                     }

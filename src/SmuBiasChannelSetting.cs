@@ -105,9 +105,12 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 			this.aad = Typesafe.Clone(x.aad);
 			this.ri  = Typesafe.Clone(x.ri);
 			this.rv  = Typesafe.Clone(x.rv);
-			this.sampling = x.sampling;
+			// The copy gets its own sampler from the factory and its own filter, keeping the
+			// source's choices.
+			this.sampling = new KeyValuePair<ISmuDirectSamplerFactory, SmuDirectSamplingSwitch>(x.sampling.Key, new SmuDirectSamplingSwitch(x.sampling.Key.Create(this.Context, this.Unit)));
+			this.sampling.Value.Enabled = x.sampling.Value.Enabled;
 
-			this.polarityFilter = x.polarityFilter;
+			this.polarityFilter = new PolarityFilter { LimitationByPolarity = x.polarityFilter.LimitationByPolarity };
 		}
 
 		// ISmuBiasChannelSetting

@@ -46,9 +46,9 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
         public int ClipArmingEventCount(int value)
         {
-            // The count is clipped to the range 1 to the primary step count, or fixed at 1 when
-            // there is no primary channel.
-            return Math.Min(Math.Max(1, value), this.primary.Channel.IsNull ? 1 : this.primary.Common.StepCount);
+            // The count is clipped to the range 1 to the primary interlaced step count, as the test
+            // and the last count take it, or fixed at 1 when there is no primary channel.
+            return Math.Min(Math.Max(1, value), this.primary.Channel.IsNull ? 1 : this.primary.InterlacedStepCount);
         }
 
         public int GetLastArmingEventCount()

@@ -191,14 +191,18 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
 
         IQualifiedDouble ISmuDirectSamplerBuffer<double, double>.QualifyVoltageAt(double time) {
             // With zero or one sample interpolation has no segment to use, so the value is rounded
-            // on the sampling interval instead.
-            return (this.voltage.Count <= 1) ?
-                LinearInterpolation.Round(time, this.dsmplsetup.Buffer.Interval, this.voltage) : LinearInterpolation.Interpolate(time, this.voltage);
+            // on the sampling interval instead. The lock keeps Feed from refilling the list meanwhile.
+            lock (this.sync) {
+                return (this.voltage.Count <= 1) ?
+                    LinearInterpolation.Round(time, this.dsmplsetup.Buffer.Interval, this.voltage) : LinearInterpolation.Interpolate(time, this.voltage);
+            }
         }
 
         IQualifiedDouble ISmuDirectSamplerBuffer<double, double>.QualifyCurrentAt(double time) {
-            return (this.current.Count <= 1) ?
-                LinearInterpolation.Round(time, this.dsmplsetup.Buffer.Interval, this.current) : LinearInterpolation.Interpolate(time, this.current);
+            lock (this.sync) {
+                return (this.current.Count <= 1) ?
+                    LinearInterpolation.Round(time, this.dsmplsetup.Buffer.Interval, this.current) : LinearInterpolation.Interpolate(time, this.current);
+            }
         }
 
         protected double SamplingResolution {

@@ -89,10 +89,11 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 			ri = Typesafe.Clone(x.ri);
 			rv = Typesafe.Clone(x.rv);
 			this.stepping = x.stepping; // predicates can be shared with clones
-			// The sampling pair is shared with the source, not cloned, so suspend, resume and
-			// enable on a clone also affect the original.
-			this.sampling = x.sampling;
-			this.polarityFilter = x.polarityFilter;
+			// The copy gets its own sampler from the stored factory and its own filter, keeping the
+			// source's choices, so that suspend, resume, enable and unit changes stay its own.
+			this.sampling = new KeyValuePair<ISmuDirectSamplerFactory, SmuDirectSamplingSwitch>(x.sampling.Key, new SmuDirectSamplingSwitch(x.sampling.Key.Create(this.Context, this.Unit)));
+			this.sampling.Value.Enabled = x.sampling.Value.Enabled;
+			this.polarityFilter = new PolarityFilter { LimitationByPolarity = x.polarityFilter.LimitationByPolarity };
 		}
 
 		#region IV Sweep Setting Object Members

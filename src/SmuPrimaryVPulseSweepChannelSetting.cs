@@ -182,7 +182,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             {
                 PredicateInterlacedRange(ref start, ref stop);
 
-                double pulseBase = this.mcpwnx.Buffer.PulseBase;
+                double pulseBase = gain * this.mcpwnx.Buffer.PulseBase;
                 start = InstrumentalSetting.Qualify(start, PredicateVsRange(pulseBase, start).Resolution).Value;
                 stop = InstrumentalSetting.Qualify(stop, PredicateVsRange(pulseBase, stop).Resolution).Value;
             }

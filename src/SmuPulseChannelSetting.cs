@@ -238,6 +238,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 		/// </summary>
 		private void AdjustPulseTiming(object sender, EventArgs args)
 		{
+			SetPulseDelayInRange(PulseDelaySetting);
 			SetDurationInRange(DurationSetting);
 			ConformPulseDelayToDuration();
 			timing.ConformToConstraints();

@@ -25,10 +25,10 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 			// Regained SMU values from another SMU.
 		protected SmuSecondarySweepChannelSetting(SmuSecondarySweepChannelSetting x): base(x)
 		{
-			// Copies share the same stepping and polarity filter objects as the source channel
-			// rather than new ones.
+			// Copies share the stepping object with the source channel; the polarity filter is
+			// their own, with the source's limitation.
 			this.stepping = x.stepping;
-			this.polarityFilter = x.polarityFilter;					
+			this.polarityFilter = new PolarityFilter { LimitationByPolarity = x.polarityFilter.LimitationByPolarity };
 		}
 
 			// Sets up values from an another SMU.

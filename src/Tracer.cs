@@ -291,8 +291,8 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 			cuio.EnterExtendedCommandMode();
 			MaskNoError();
 			Recorder.StartTimer();
-			EnableRuntimeErrorHandling();
 			ClearError();
+			EnableRuntimeErrorHandling();
 		}
 		/// <summary>
 		/// The instrument is restored before any failure is raised. An open interlock takes

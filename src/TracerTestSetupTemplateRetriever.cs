@@ -57,14 +57,14 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
 
         /// <summary>
-        /// The key pairs a folder name with a template name; the name's extension is replaced by
-        /// the configured one.
+        /// The key pairs a folder name with a template name, which the maps hold without its
+        /// extension; the configured extension is appended, so dots in the name stay.
         /// </summary>
         public FileInfo GetFileInfo(KeyValuePair<String, String> key)
         {
             return new FileInfo(
 
-                Path.Combine(root.FullName, Path.Combine(key.Key, Path.ChangeExtension(key.Value, extension)))
+                Path.Combine(root.FullName, Path.Combine(key.Key, Path.ChangeExtension(key.Value + ".", extension)))
 
             );
         }

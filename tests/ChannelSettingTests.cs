@@ -171,6 +171,35 @@ namespace Agilent.B1500.Test.Methods.TracerTest.Tests
         }
 
         [Fact]
+        public void ACopiedSettingTakesTheChoicesButKeepsItsOwnSamplingAndPolarity()
+        {
+            SimulatedMainframe context = new SimulatedMainframe();
+            SmuVStepBiasChannelSetting bias = new SmuVStepBiasChannelSetting(context, Rig.Smu(context, 1));
+            SmuPrimarySweepSetting sweep = new SmuPrimarySweepSetting(context, SmuChannelSetting.Null);
+            SmuPrimaryVStaircaseSweepChannelSetting primary = new SmuPrimaryVStaircaseSweepChannelSetting(context, Rig.Smu(context, 1), sweep);
+            SmuSecondaryVStaircaseSweepChannelSetting secondary = new SmuSecondaryVStaircaseSweepChannelSetting(context, Rig.Smu(context, 2), new SmuSecondarySweepSetting(SmuChannelSetting.Null));
+            ((ISmuDirectSampling)bias).Enabled = ((ISmuDirectSampling)primary).Enabled = true;
+            foreach (IPolarityFilter x in new IPolarityFilter[] { bias, primary, secondary }) x.LimitationByPolarity = LimitationByPolarity.Positive;
+
+            object[] copies = { new SmuVPulseBiasChannelSetting(bias), new SmuPrimaryVPulseSweepChannelSetting(primary), new SmuSecondaryVPulseSweepChannelSetting(secondary) };
+            foreach (object copy in copies)
+            {
+                Assert.Equal(LimitationByPolarity.Positive, ((IPolarityFilter)copy).LimitationByPolarity);
+                ((IPolarityFilter)copy).LimitationByPolarity = LimitationByPolarity.Negative;
+            }
+            Assert.True(((ISmuDirectSampling)copies[0]).Enabled && ((ISmuDirectSampling)copies[1]).Enabled);
+            ((ISmuDirectSampling)copies[0]).Enabled = false;
+            ((ISmuDirectSamplingOperator)copies[1]).Suspend();
+
+            Assert.True(((ISmuDirectSampling)bias).Enabled && ((ISmuDirectSampling)primary).Enabled);
+            Assert.NotSame(((ISmuDirectSampling)primary).Setting, ((ISmuDirectSampling)copies[1]).Setting);
+            ISmuSecondarySweepChannelSetting original = secondary;
+            original.Stop = Rig.Q(3);
+            Assert.Equal(3.0, original.Stop.Value);
+            foreach (IPolarityFilter x in new IPolarityFilter[] { bias, primary, secondary }) Assert.Equal(LimitationByPolarity.Positive, x.LimitationByPolarity);
+        }
+
+        [Fact]
         public void BiasAndSweepChannelsReadBackWhatTheyWrote()
         {
             SimulatedMainframe context = new SimulatedMainframe();

@@ -118,6 +118,8 @@ namespace Agilent.B1500.Test.Methods.TracerTest.Tests
             Assert.Equal("EACH", sampling.ArmingStepCount.ToString());
             Assert.Equal(new KeyValuePair<int, int>(7, 5), sampling.Address());
             Assert.Equal(new KeyValuePair<int, int>(5, 8), sampling.Address());
+            sampling.ArmingEventCount = new IntegralQualifiedDouble(5); // beyond the pass's 3 points
+            Assert.Equal(3, sync());
 
             op.Suspend();
             Assert.False(((ISmuDirectSampling)channel).Enabled);

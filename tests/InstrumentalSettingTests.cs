@@ -66,6 +66,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest.Tests
             Assert.Equal(Range(-5, -1, -0.005, 1), ranging.Adjust(Range(-5, 0, 2, 0), Scales(ScopeScale.Log, ScopeScale.Linear)));
             Assert.Equal(Range(0.002, 0.001, 2, 1), ranging.Adjust(Range(2, 0, 2, 0), Scales(ScopeScale.Log, ScopeScale.Log)));
             Assert.Equal(Range(1, -2, 10, 4), ranging.Adjust(Range(1, -2, 10, 4), Scales(ScopeScale.Log, ScopeScale.Linear)));
+            Assert.Equal(Range(-2, 0, 2, 1), ranging.Adjust(Range(-2, 0, -2, 1), Scales(ScopeScale.Linear, ScopeScale.Linear)));
         }
 
         [Fact]

@@ -189,6 +189,13 @@ namespace Agilent.B1500.Test.Methods.TracerTest.Tests
             // The last step's 2 V pulse (2 mA), sampled over time.
             Assert.Contains(sampling.Buffer.GetVoltageTrace().Samples, s => Math.Abs(s.Y - 2) < 1e-9);
             Assert.Contains(sampling.Buffer.GetCurrentTrace().Samples, s => Math.Abs(s.Y - 2e-3) < 1e-12);
+
+            // A staircase run leaves the choice, handed on to the rebuilt setting, as it was.
+            tracer.Channels[0].Assignment.Mode = SmuOutputMode.V;
+            sampling = (ISmuDirectSampling)tracer.Channels[0].Setting;
+            Assert.True(sampling.Enabled);
+            this.Run(tracer, 1);
+            Assert.True(sampling.Enabled);
         }
 
         [Fact]
