@@ -107,8 +107,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 			this.rv  = Typesafe.Clone(x.rv);
 			// The copy gets its own sampler from the factory and its own filter, keeping the
 			// source's choices.
-			this.sampling = new KeyValuePair<ISmuDirectSamplerFactory, SmuDirectSamplingSwitch>(x.sampling.Key, new SmuDirectSamplingSwitch(x.sampling.Key.Create(this.Context, this.Unit)));
-			this.sampling.Value.Enabled = x.sampling.Value.Enabled;
+			this.sampling = new KeyValuePair<ISmuDirectSamplerFactory, SmuDirectSamplingSwitch>(x.sampling.Key, new SmuDirectSamplingSwitch(x.sampling.Key.Create(this.Context, this.Unit), x.sampling.Value));
 
 			this.polarityFilter = new PolarityFilter { LimitationByPolarity = x.polarityFilter.LimitationByPolarity };
 		}

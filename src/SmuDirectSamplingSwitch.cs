@@ -41,6 +41,15 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             this.pending = this.nop;
         }
 
+        /// <summary>
+        /// A switch over its own sampler that takes x's enabled and suspended state.
+        /// </summary>
+        public SmuDirectSamplingSwitch(ISmuDirectSampler op, SmuDirectSamplingSwitch x) : this(op)
+        {
+            this.sampler = x.sampler == x.nop ? this.nop : this.op;
+            this.pending = x.pending == x.nop ? this.nop : this.op;
+        }
+
         private SmuDirectSamplingSwitch(SmuDirectSamplingSwitch x)
         {
             this.nop = x.nop;

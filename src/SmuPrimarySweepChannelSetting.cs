@@ -91,8 +91,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 			this.stepping = x.stepping; // predicates can be shared with clones
 			// The copy gets its own sampler from the stored factory and its own filter, keeping the
 			// source's choices, so that suspend, resume, enable and unit changes stay its own.
-			this.sampling = new KeyValuePair<ISmuDirectSamplerFactory, SmuDirectSamplingSwitch>(x.sampling.Key, new SmuDirectSamplingSwitch(x.sampling.Key.Create(this.Context, this.Unit)));
-			this.sampling.Value.Enabled = x.sampling.Value.Enabled;
+			this.sampling = new KeyValuePair<ISmuDirectSamplerFactory, SmuDirectSamplingSwitch>(x.sampling.Key, new SmuDirectSamplingSwitch(x.sampling.Key.Create(this.Context, this.Unit), x.sampling.Value));
 			this.polarityFilter = new PolarityFilter { LimitationByPolarity = x.polarityFilter.LimitationByPolarity };
 		}
 
