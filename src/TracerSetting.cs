@@ -4,16 +4,6 @@ using Agilent.B1500.Library;
 
 namespace Agilent.B1500.Test.Methods.TracerTest
 {
-  /// <summary>
-  /// The id is the key text used in transfer, returned by ToString; a null id throws.
-  /// </summary>
-  public abstract class XferEntry
-  {
-    private readonly String id;
-    protected XferEntry(String id) { this.id = Typesafe.ThrowForNull(id); }
-    public override String ToString() { return id; }
-  }
-
   public abstract class TracerSettingXferEntry : XferEntry
   {
     public readonly ScopeEntry Scope;

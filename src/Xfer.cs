@@ -1,31 +1,12 @@
-using System;
 using Agilent.B1500.DataModels;
-using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives.ServiceInterface;
 
 namespace Agilent.B1500.Test.Methods.TracerTest
 {
-    /// <summary>
-    /// Pairs an IO target with an entry; both must be non-null, otherwise construction throws.
-    /// </summary>
-    public struct XferArgs<TIO, TEntry> where TEntry : XferEntry
+    public class Xfer
     {
-        public readonly TIO IO;
-
-        public readonly TEntry Entry;
-
-
-        public XferArgs(TIO io, TEntry entry)
+        public static XferArgs<TIO, TEntry> Argue<TIO, TEntry>(TIO io, TEntry entry) where TEntry : XferEntry
         {
-            this.IO = Typesafe.ThrowForNull<TIO>(io);
-            this.Entry = Typesafe.ThrowForNull<TEntry>(entry);
+            return new XferArgs<TIO, TEntry>(io, entry);
         }
-    }
-
-    /// <summary>
-    /// Entry identified only by its id.
-    /// </summary>
-    public sealed class UnitaryXferEntry : XferEntry
-    {
-        public UnitaryXferEntry(String id) : base(id) { }
     }
 }

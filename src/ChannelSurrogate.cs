@@ -1,3 +1,0 @@
-namespace Agilent.B1500.Test.Methods.TracerTest
-{
-}

@@ -1,0 +1,17 @@
+using Agilent.B1500.DataModels;
+using System.Collections.Generic;
+using Agilent.B1500.Instrumentation.Models.AgB1500A.Intrinsics;
+using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives.ServiceInterface;
+
+namespace Agilent.B1500.Test.Methods.TracerTest
+{
+    /// <summary>
+    /// A command source that can report whether it is cached and produce the cached instrument
+    /// command.
+    /// </summary>
+    public interface ICommandCache
+    {
+        bool Cached { get; }
+        Agilent.B1500.Instrumentation.Models.AgB1500A.Intrinsics.ICommand Cache();
+    }
+}
