@@ -193,9 +193,9 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
         }
 
         /// <summary>Determines if the specified active data and so on has been changed.</summary>
-        /// <param name="data">The array of the unit name for each axis.</param>
-        /// <param name="range">The <see cref="Range&lt;double&gt;"/> which the graph's vertical and horizontal range are specified by.</param>
-        /// <param name="unit">The <see cref="Range&lt;Unit&gt;"/> that specify the unit of physical quantity.</param>
+        /// <param name="data">The datum names of the horizontal and vertical axes.</param>
+        /// <param name="range">The <see cref="Range&lt;double, double&gt;"/> which the graph's vertical and horizontal range are specified by.</param>
+        /// <param name="unit">The <see cref="Unit"/> pair that specify the unit of physical quantity.</param>
         public bool Predicate(ServiceInterface.Sample<string, string> data, ref Range<double, double> range, ref Unit unit) {
             // Copies of the incoming range and unit are kept so the return value can tell whether
             // anything was changed.
@@ -304,7 +304,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
         /// <param name="operands">Operands.</param>
         /// <param name="operators">Operators.</param>
         static void Compose(Operations operation, IList<KeyValuePair<string, IArithmeticOperand>> operands, IList<IList<IArithmeticOperator>> operators) {
-            //-- Proceed to the following iteration if the current operation is disabled. --//
+            //-- Return if the current operation is disabled. --//
             if (!operation.Enabled) return;
 
             //-- Find the left- and right-hand operand indexed for the current operation --//
@@ -367,7 +367,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
 
         /// <summary>Reads the contents of the specified arithmetic operation parameter.</summary>
         /// <param name="binomial">An <see cref="Operations"/> sets its members the contents being read.</param>
-        /// <param name="xfer">An <see cref="XferArgs&lt;ISetWriter&gt;"/> object holding the entry to the arithmetic operation parameters and the destinated setter.</param>
+        /// <param name="xfer">An <see cref="XferArgs&lt;ISetReader, IvTracerSettingXferEntry.ArithmeticBinomialEntry&gt;"/> object holding the entry to the arithmetic operation parameters and the source reader.</param>
         static void Read(Operations binomial, XferArgs<ISetReader, IvTracerSettingXferEntry.ArithmeticBinomialEntry> xfer) {
             {//-- ID --//
                 IElementReader<string> reader = null;
@@ -453,21 +453,21 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
 
         /// <summary>Creates new instance of initial arithmetic operation setting.</summary>
         static IList<KeyValuePair<Operations, ArithmeticSamplerBuffer>> CreateInitialSamplers() {
-            var array = new List<KeyValuePair<Operations, ArithmeticSamplerBuffer>>();
+            var pairs = new List<KeyValuePair<Operations, ArithmeticSamplerBuffer>>();
 
             // The default IDs OP1 to OP6 give each slot a distinct column name until the user
             // renames it.
-            array.Add(new KeyValuePair<Operations, ArithmeticSamplerBuffer>(new Operations("OP1"), new ArithmeticSamplerBuffer()));
-            array.Add(new KeyValuePair<Operations, ArithmeticSamplerBuffer>(new Operations("OP2"), new ArithmeticSamplerBuffer()));
-            array.Add(new KeyValuePair<Operations, ArithmeticSamplerBuffer>(new Operations("OP3"), new ArithmeticSamplerBuffer()));
-            array.Add(new KeyValuePair<Operations, ArithmeticSamplerBuffer>(new Operations("OP4"), new ArithmeticSamplerBuffer()));
-            array.Add(new KeyValuePair<Operations, ArithmeticSamplerBuffer>(new Operations("OP5"), new ArithmeticSamplerBuffer()));
-            array.Add(new KeyValuePair<Operations, ArithmeticSamplerBuffer>(new Operations("OP6"), new ArithmeticSamplerBuffer()));
+            pairs.Add(new KeyValuePair<Operations, ArithmeticSamplerBuffer>(new Operations("OP1"), new ArithmeticSamplerBuffer()));
+            pairs.Add(new KeyValuePair<Operations, ArithmeticSamplerBuffer>(new Operations("OP2"), new ArithmeticSamplerBuffer()));
+            pairs.Add(new KeyValuePair<Operations, ArithmeticSamplerBuffer>(new Operations("OP3"), new ArithmeticSamplerBuffer()));
+            pairs.Add(new KeyValuePair<Operations, ArithmeticSamplerBuffer>(new Operations("OP4"), new ArithmeticSamplerBuffer()));
+            pairs.Add(new KeyValuePair<Operations, ArithmeticSamplerBuffer>(new Operations("OP5"), new ArithmeticSamplerBuffer()));
+            pairs.Add(new KeyValuePair<Operations, ArithmeticSamplerBuffer>(new Operations("OP6"), new ArithmeticSamplerBuffer()));
 
-            return array;
+            return pairs;
         }
 
-        /// <summary>Gets the operator manages the stream of data request to the TESTER.</summary>
+        /// <summary>The six arithmetic operations, each paired with the buffer that samples its result.</summary>
         private readonly IList<KeyValuePair<Operations, ArithmeticSamplerBuffer>> samplers;
 
         /// <summary>Represents the event that is raised when a column's ID has been changed.</summary>

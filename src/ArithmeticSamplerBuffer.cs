@@ -39,9 +39,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         /// </summary>
         public ArithmeticSamplerBuffer Reset()
         {
-            lock(this.sync)
-                try { this.samples = CreateSamples(0, 0); return this; }
-                finally { }
+            lock (this.sync) { this.samples = CreateSamples(0, 0); return this; }
         }
 
         /// <summary>
@@ -49,31 +47,25 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         /// </summary>
         public ArithmeticSamplerBuffer Reset(double delay, double duration)
         {
-            lock (this.sync)
-                try { this.samples = CreateSamples(delay, duration); return this; }
-                finally { }
+            lock (this.sync) { this.samples = CreateSamples(delay, duration); return this; }
         }
 
 
         ITrace<double, double> IArithmeticSamplerBuffer<double, double>.GetTrace()
         {
-            lock (this.sync)
-                try { return new CompactTrace<double, double>(0, CreateZeroRange(), CreateSampleArray(this.samples)); }
-                finally { }
+            lock (this.sync) { return new CompactTrace<double, double>(0, CreateZeroRange(), CreateSampleArray(this.samples)); }
         }
 
         IQualifiedDouble IArithmeticSamplerBuffer<double, double>.QualifyAt(double time)
         {
-            lock (this.sync)
-                try { return this.GetSampleAt(time); }
-                finally { }
+            lock (this.sync) { return this.GetSampleAt(time); }
         }
 
 
         IQualifiedDouble ArithmeticVariableSequence<double>.IAccessor.this[double index]
         {
-            get { lock (this.sync) try { return this.GetSampleAt(index); } finally { } }
-            set { lock (this.sync) try { this.SetSampleAt(index, value); } finally { } }
+            get { lock (this.sync) { return this.GetSampleAt(index); } }
+            set { lock (this.sync) { this.SetSampleAt(index, value); } }
         }
 
 
@@ -96,8 +88,8 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         {
             if (this.samples.Count < 1)
                 return;
-            double start = time - this.samples[0].X.Value;
-            int i = LinearInterpolation.Divide(start, Interval);
+            double elapsed = time - this.samples[0].X.Value;
+            int i = LinearInterpolation.Divide(elapsed, Interval);
             if (i < 0 || i >= this.samples.Count)
                 return;
             this.samples[i] = new Sample<IQualifiedDouble, IQualifiedDouble>(this.samples[i].X, value);
@@ -106,8 +98,8 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
         /// <summary>
         /// Produces count+1 points covering both ends, e.g. duration 10e-6 gives count 5 and six
-        /// points from delay to delay+10e-6. A duration shorter than one Interval yields an empty
-        /// list.
+        /// points from delay to delay+10e-6. A duration shorter than half an Interval yields an
+        /// empty list.
         /// </summary>
         private static IList<Sample<IQualifiedDouble, IQualifiedDouble>> CreateSamples(double delay, double duration)
         {

@@ -9,7 +9,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
         protected override double Operate(double lhs, double rhs)
         {
-            return lhs = rhs;
+            return rhs;
         }
     }
 }

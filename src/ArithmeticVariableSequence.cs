@@ -7,7 +7,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
     public class ArithmeticVariableSequence<TIndex> : IArithmeticOperand {
 
         /// <summary>Creates a new instance of <see cref="ArithmeticVariableSequence&lt;TIndex&gt;"/>.</summary>
-        /// <param name="indexer">An <see cref="ArithmeticVariableIndexer&lt;TIndex&gt;"/> delegation to calculate the next index.</param>
+        /// <param name="indexer">An <see cref="ArithmeticVariableIndexer&lt;TIndex&gt;"/> that holds the current index.</param>
         /// <param name="accessor">An <see cref="IAccessor"/> interface that reads from and writes its underlying value.</param>
         public ArithmeticVariableSequence(ArithmeticVariableIndexer<TIndex> indexer, IAccessor accessor) {
             // Both dependencies are required; null throws at construction rather than at first
@@ -18,7 +18,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
 
         #region IArithmeticOperand members
 
-        /// <summary>Substitutes the specified value on behalf of the evaluative substance at the current index and then advances to the next index.</summary>
+        /// <summary>Substitutes the specified value on behalf of the evaluative substance at the current index.</summary>
         /// <param name="value">The <see cref="double"/> value to be assigned.</param>
         /// <returns>Returns this object upon successful substitution.</returns>
         public IArithmeticOperand Substitute(IQualifiedDouble value) {

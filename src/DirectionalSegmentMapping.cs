@@ -11,7 +11,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         /// A unipolar sweep starts or ends at the magnitude divided by this value, so it never
         /// reaches zero.
         /// </summary>
-        public const double UnipolarRatio = (double)1e4;
+        public const double UnipolarRatio = 1e4;
 
         /// <summary>
         /// Opposite signs give plus and minus the magnitude, e.g. 5 with (-1, 2) gives (-5, 5). A

@@ -9,9 +9,9 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         /// </summary>
         public static int PredicateCompleteAlignment(RetrievalSetting retrieval)
         {
-            int SegmentIndexGain = retrieval.SampleIndexGain;
-            int HistogramAlignment = retrieval.SampleAlignment;
-            return HistogramAlignment + (SegmentIndexGain - 1) * (HistogramAlignment - 1);
+            int gain = retrieval.SampleIndexGain;
+            int alignment = retrieval.SampleAlignment;
+            return alignment + (gain - 1) * (alignment - 1);
         }
 
         /// <summary>
@@ -20,9 +20,9 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         /// </summary>
         public static int PredicateDirectionalOffset(bool forward, RetrievalSetting retrieval)
         {
-            int SegmentIndexOffset = retrieval.SampleIndexOffset;
-            int SegmentIndexGain = retrieval.SampleIndexGain;
-            return forward ? SegmentIndexOffset : (SegmentIndexGain - SegmentIndexOffset) % SegmentIndexGain;
+            int offset = retrieval.SampleIndexOffset;
+            int gain = retrieval.SampleIndexGain;
+            return forward ? offset : (gain - offset) % gain;
         }
 
         public static int Index(int offset, int gain, int index)

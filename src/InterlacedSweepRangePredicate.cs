@@ -30,16 +30,16 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             double _start = start;
             double _stop = stop;
 
-            int indexFor0N = indexer.Index;
+            int startIndex = indexer.Index;
             // The last point of this pass sits count - 2 steps of indexer.Count after its first.
-            // Example: 3 passes, 5 points, pass 1 gives indexes 1 and 7 of 13.
-            int indexFor1N = indexer.Count * (count - 2) + indexer.Index;
+            // Example: 3 passes, 5 points, pass 1 gives indexes 1 and 10 of 13.
+            int stopIndex = indexer.Count * (count - 2) + indexer.Index;
 
             // rescale sweep range to generate a  forced stop point
-            start = Sample(_start, _stop, _count, indexFor0N);
+            start = Sample(_start, _stop, _count, startIndex);
             // Start is overwritten first, so the stored copies keep the second sample on the
             // original range.
-            stop = Sample(_start, _stop, _count, indexFor1N);
+            stop = Sample(_start, _stop, _count, stopIndex);
         }
     }
 

@@ -20,11 +20,11 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             {
                 return NaN();
             }
-            double denominator = time - values[0].X.Value;
-            double numerator = values.Count > 1 ? values[1].X.Value - values[0].X.Value : 0.0;
+            double elapsed = time - values[0].X.Value;
+            double step = values.Count > 1 ? values[1].X.Value - values[0].X.Value : 0.0;
             // Estimates the nearest sample index from the first step, e.g. time 2.4, X0 0, step 1
             // gives index 2 or 3.
-            int index = Divide(denominator, numerator);
+            int index = Divide(elapsed, step);
             if (index < 0 || index >= values.Count)
             {
                 return NaN();
@@ -61,8 +61,8 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             {
                 return NaN();
             }
-            double denominator = time - values[0].X.Value;
-            int index = Divide(denominator, interval);
+            double elapsed = time - values[0].X.Value;
+            int index = Divide(elapsed, interval);
             return index >= 0 && index < values.Count ? values[index].Y : NaN();
         }
 
