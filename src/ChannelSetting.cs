@@ -45,9 +45,8 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         {
             lock (base.sync)
             {
-                T x;
-                this.unit = x = Typesafe.ThrowForNull(unit);
-                ConformToUnit(x);
+                this.unit = Typesafe.ThrowForNull(unit);
+                ConformToUnit(this.unit);
             }
         }
 

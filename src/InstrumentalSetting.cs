@@ -60,13 +60,13 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 		}
 		internal static IDescriptorSet CreateDescriptorSet( params string[] names )
 		{
-			DescriptorSet same = new DescriptorSet();
+			DescriptorSet set = new DescriptorSet();
 			for( int loop = 0; loop < names.Length; loop++ )
 			{
-				same.Add( new Descriptor( names[loop] ) );
+				set.Add( new Descriptor( names[loop] ) );
 			}
 
-			return same;
+			return set;
 		}
 
 		internal static IQualifiedDouble CreateInvalidQualifiedDouble()

@@ -96,10 +96,10 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 		{
 			// Optional commands stay absent in the copy when they are absent in the source; all
 			// other commands are cloned so the copy can be edited on its own.
-			this.ssrx   = x.ssrx == null ? (Command<Ssrx>)null : Typesafe.Clone(x.ssrx);
+			this.ssrx   = x.ssrx == null ? null : Typesafe.Clone(x.ssrx);
 			this.fl     = Typesafe.Clone(x.fl);
-			this.sovc  = x.sovc == null ? (Command<Sovc>)null : Typesafe.Clone(x.sovc);
-			this.sopc  = x.sopc == null ? (Command<Sopc>)null : Typesafe.Clone(x.sopc);
+			this.sovc  = x.sovc == null ? null : Typesafe.Clone(x.sovc);
+			this.sopc  = x.sopc == null ? null : Typesafe.Clone(x.sopc);
 
 			this.cmm = Typesafe.Clone(x.cmm);
 			this.aad = Typesafe.Clone(x.aad);
@@ -380,7 +380,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 			commands.Add(this.aad);
 			commands.Add(this.ri);
 			commands.Add(this.rv);
-			((IInstrumentalSetting)this.sampling.Value.Sampler).Collect(commands);
+			this.sampling.Value.Sampler.Collect(commands);
 		}
 
 		protected override void ConformToUnit(Smu unit)

@@ -48,9 +48,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         {
             // Measured mode: current decoder first, then voltage; the order must match the order
             // the channel's data arrives in.
-            var decoders = new[] { this.CreateImDataDecoder(iDatum), this.CreateVmDataDecoder(vDatum) };
-
-            return decoders;
+            return new[] { this.CreateImDataDecoder(iDatum), this.CreateVmDataDecoder(vDatum) };
         }
 
         /// <summary>
@@ -66,18 +64,14 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             // value, so only the current decoder is returned.
             source = this.CreateVsDataGenerator(vDatum);
 
-            var decoders = new[] { this.CreateImDataDecoder(iDatum) };
-
-            return decoders;
+            return new[] { this.CreateImDataDecoder(iDatum) };
         }
 
         private ChannelDataGenerator CreateVsDataGenerator(DatumDescriptor vDatum)
         {
             // The generator takes the source value at the time of this call, so later source
             // changes need new decoders.
-            var source = new SmuVBiasDataGenerator(vDatum, this.Traits, this.CreateRangePredicate(), this.GetSource().Value);
-
-            return source;
+            return new SmuVBiasDataGenerator(vDatum, this.Traits, this.CreateRangePredicate(), this.GetSource().Value);
         }
     }
 }

@@ -376,9 +376,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         {
             // The predicate takes the base value at creation, so a later base change does not
             // reach it.
-            var predicate = new SmuVPulseSpotRangePredicate(this.Traits, SmuVsRanging.VsAuto, this.PulseBaseSetting);
-
-            return predicate;
+            return new SmuVPulseSpotRangePredicate(this.Traits, SmuVsRanging.VsAuto, this.PulseBaseSetting);
         }
 
         private SmuVsRange PredicateVsRange(double pulseBase, double pulsePeak)
@@ -387,9 +385,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             {
                 // The range must cover the larger of |base| and |peak|, for example base -3 V and
                 // peak 10 V needs a range covering 10 V.
-                var range = this.Traits.GetVsRange(SmuVsRanging.VsAuto, Math.Max(Math.Abs(pulseBase), Math.Abs(pulsePeak)));
-
-                return range;
+                return this.Traits.GetVsRange(SmuVsRanging.VsAuto, Math.Max(Math.Abs(pulseBase), Math.Abs(pulsePeak)));
             }
             catch
             {

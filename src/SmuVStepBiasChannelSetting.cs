@@ -242,9 +242,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         /// <returns>ソース測定レンジ指定子。</returns>
         protected override ISmuVsRangePredicate CreateRangePredicate()
         {
-            var predicate = new SmuVSpotRangePredicate(this.Traits, SmuVsRanging.VsAuto);
-
-            return predicate;
+            return new SmuVSpotRangePredicate(this.Traits, SmuVsRanging.VsAuto);
         }
 
         private double SourceSetting
