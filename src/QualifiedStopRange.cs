@@ -31,12 +31,12 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         {
             // The range is read from the stop condition on every call, so later changes to its
             // stop range show through.
-            get { return (ISample<IQualifiedDouble, IQualifiedDouble>) CreateQualifiedSample(stopCondition.StopRange.Minimum); }
+            get { return CreateQualifiedSample(stopCondition.StopRange.Minimum); }
         }
 
         ISample<IQualifiedDouble, IQualifiedDouble> IRange<IQualifiedDouble, IQualifiedDouble>.Maximum
         {
-            get { return (ISample<IQualifiedDouble, IQualifiedDouble>) CreateQualifiedSample(stopCondition.StopRange.Maximum); }
+            get { return CreateQualifiedSample(stopCondition.StopRange.Maximum); }
         }
 
         private static Sample<IQualifiedDouble, IQualifiedDouble> CreateQualifiedSample(ISample<double, double> sample)

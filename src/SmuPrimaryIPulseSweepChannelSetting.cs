@@ -144,7 +144,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
             var duplex = ss.Duplex;
             var gain = ss.Gain;
             // Send the plain command when there is only one interlaced and duplex step, or when
-            // the command is still cached and the duplex index is not zero. In that case the
+            // the command is not cached and the duplex index is zero. In that case the
             // interlaced copy is only rebuilt when its buffer differs from the plain one, so it
             // keeps tracking the latest settings.
             if ((interlacing.Count * duplex.Count) == 1 || !TestDuplexStillness(mcpwnx, duplex)) {
@@ -159,7 +159,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
                 if (interlacing.Index == 0) {
                     commands.Add(
                         interlaced = (duplex.Count != 1) ? Magnify(mcpwnx, gain) : !interlaced.BufferEquals(mcpwnx) ?
-                        new Command<Mcpwnx>(mcpwnx) : (Command<Mcpwnx>)interlaced
+                        new Command<Mcpwnx>(mcpwnx) : interlaced
                         );
                 } else {
                     // Magnify gain
@@ -239,7 +239,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
         /// <summary>
         /// Sets the order of output in a setting group.
         /// </summary>
-        /// <param name="value">New output order to be located to the <c>RangingCode</c> command.</param>
+        /// <param name="value">New output order to be located to the <c>Mcpwnx</c> command.</param>
         protected override void SetOutputOrder(int value) {
             mcpwnx.Buffer.OutputOrder = value;
         }

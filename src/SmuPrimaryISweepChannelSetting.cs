@@ -24,7 +24,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
     /// </dd>
     /// <dt>Value range</dt>
     /// <dd>
-    /// <dl><dd>Sweep range of V-Force I-Sweep operation is <c>IAUTO</c>.
+    /// <dl><dd>Sweep range of I-Force sweep operation is <c>IAUTO</c>.
     /// Maximum current value is determined by the power compliance.</dd>
     /// <dt>Methods to evoke the Cache-flush</dt>
     /// <dd>
@@ -157,16 +157,15 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
             if (sweepSetting.InterlacedStepCount < 2) {
                 return new SmuIBiasDataGenerator(iDatum, Traits, CreateRangePredicate(), start);
             } else {
-                var ss = sweepSetting;
                 return new SmuISweepDataGenerator(
                     iDatum,
                     Traits,
                     CreateRangePredicate(),
-                    ss.Mode is LogSweepMode,
-                    ss.Mode is LinearDoubleSweepMode || ss.Mode is LogDoubleSweepMode,
+                    sweepSetting.Mode is LogSweepMode,
+                    sweepSetting.Mode is LinearDoubleSweepMode || sweepSetting.Mode is LogDoubleSweepMode,
                     start,
                     stop,
-                    ss.InterlacedStepCount
+                    sweepSetting.InterlacedStepCount
                     );
             }
         }

@@ -54,7 +54,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 			: base(context, smu)
 		{
 			{
-				Channel smuChannel = ((ChannelUnit)smu).Channel;
+				Channel smuChannel = smu.Channel;
 				this.ssrx = new Command<Ssrx>(new Ssrx(smuChannel, Switch.Off));
 				this.fl = new Command<Fl>(new Fl(Switch.Off, smuChannel));
 				this.sovc = new Command<Sovc>(new Sovc(smuChannel, 0));
@@ -242,7 +242,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 			Typesafe.ThrowForNull(vDatum);
 			Typesafe.ThrowForNull(iDatum);
 
-			channel = ((ChannelUnit)this.Unit).Channel;
+			channel = this.Unit.Channel;
 			// When the unit can report source output values together with measurements, the
 			// instrument supplies them and no generator is needed. Otherwise the decoders come
 			// with a generator that produces the source values.
@@ -268,7 +268,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 		/// <param name="generator">output value generator if the channel traits has capability to generate V or I data.</param>
 		public void SelectV(DatumDescriptor vDatum, out Channel channel, out ChannelDataDecoder[] decoders, out ChannelDataGenerator generator)
 		{
-			channel = ((ChannelUnit)this.Unit).Channel;
+			channel = this.Unit.Channel;
 			decoders = new ChannelDataDecoder[1] { CreateVmDataDecoder(Typesafe.ThrowForNull(vDatum)) };
 			generator = null;
 			// The monitor mode must match the decoders returned. Here only Vm data is expected.
@@ -284,7 +284,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 		/// <param name="generator">output value generator if the channel traits has capability to generate V or I data.</param>
 		public void SelectI(DatumDescriptor iDatum, out Channel channel, out ChannelDataDecoder[] decoders, out ChannelDataGenerator generator)
 		{
-			channel = ((ChannelUnit)this.Unit).Channel;
+			channel = this.Unit.Channel;
 			decoders = new ChannelDataDecoder[1] { CreateImDataDecoder(Typesafe.ThrowForNull(iDatum)) };
 			generator = null;
 			this.cmm.Buffer.Mode = Cmm.Modes.ImMeasurementValue;
@@ -318,11 +318,11 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 			commands.Add(this.aad);
 			commands.Add(this.ri);
 			commands.Add(this.rv);
-			((IInstrumentalSetting)this.sampling.Value.Sampler).Collect(commands);
+			this.sampling.Value.Sampler.Collect(commands);
 		}
 		protected override void ConformToUnit(Smu unit)
 		{
-			Channel unitChannel = ((ChannelUnit)unit).Channel;
+			Channel unitChannel = unit.Channel;
 			// Ssrx is left out for AsHrSmu units, and Sovc is left out when the unit cannot
 			// compare output voltage. Both fields may therefore be null, and CollectSetting and
 			// the copy constructor allow for that.

@@ -37,10 +37,10 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             this.mcpwnx.Buffer.OutputMode = I.Mcpwnx.OutputModes.Vforce;
             this.mcpwnx.Buffer.RangingCode = I.SmuVsRanging.VsAuto.Code;
             this.mcpwnx.Buffer.PulseBase = Default.PulseBase;
-            this.mcpwnx.Buffer.Start = 0;
-            this.mcpwnx.Buffer.Stop = 0;
-            this.mcpwnx.Buffer.Compliance = 0.0001;
-            this.mcpwnx.Buffer.PowerCompliance = 0;
+            this.mcpwnx.Buffer.Start = Default.Start;
+            this.mcpwnx.Buffer.Stop = Default.Stop;
+            this.mcpwnx.Buffer.Compliance = Default.Compliance;
+            this.mcpwnx.Buffer.PowerCompliance = Default.PowerCompliance;
             this.interlaced = new Command<I.Mcpwnx>(this.mcpwnx);
 
             this.pulseSet = Fallback;
@@ -59,10 +59,10 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             this.mcpwnx.Buffer.OutputMode = I.Mcpwnx.OutputModes.Vforce;
             this.mcpwnx.Buffer.RangingCode = I.SmuVsRanging.VsAuto.Code;
             this.mcpwnx.Buffer.PulseBase = Default.PulseBase;
-            this.mcpwnx.Buffer.Start = 0;
-            this.mcpwnx.Buffer.Stop = 0;
-            this.mcpwnx.Buffer.Compliance = 0.0001;
-            this.mcpwnx.Buffer.PowerCompliance = 0;
+            this.mcpwnx.Buffer.Start = Default.Start;
+            this.mcpwnx.Buffer.Stop = Default.Stop;
+            this.mcpwnx.Buffer.Compliance = Default.Compliance;
+            this.mcpwnx.Buffer.PowerCompliance = Default.PowerCompliance;
             this.interlaced = new Command<I.Mcpwnx>(this.mcpwnx);
 
             this.pulseSet = Fallback;
@@ -122,15 +122,15 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             base.CollectSetting(commands);
 
             ISweepSetting sweeping = this.stepping.PredicateSweepSetting();
-            IIndexer indexer = sweeping.Interlacing;
-            IIndexer indexer1 = sweeping.Duplex;
+            IIndexer interlacing = sweeping.Interlacing;
+            IIndexer duplex = sweeping.Duplex;
             double gain = sweeping.Gain;
 
             // Sends the plain command when there is no interlacing and no duplex (count product
             // 1), or when the duplex pass is not yet settled: the first duplex pass with an
             // uncached command. In that case the interlaced copy is resynchronised so later passes
             // start from the current values.
-            if (indexer.Count * indexer1.Count == 1 || !TestDuplexStillness(this.mcpwnx, indexer1))
+            if (interlacing.Count * duplex.Count == 1 || !TestDuplexStillness(this.mcpwnx, duplex))
             {
                 if (!this.mcpwnx.BufferEquals(this.interlaced))
                     this.interlaced = new Command<I.Mcpwnx>(this.mcpwnx.ClearCache());
@@ -142,9 +142,9 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             // The first interlacing pass reuses the scaled copy. With duplex it is always rebuilt
             // by Magnify; without duplex it is rebuilt only when its buffer differs from the base
             // command.
-            if (indexer.Index == 0)
+            if (interlacing.Index == 0)
             {
-                commands.Add(indexer1.Count != 1 ? this.interlaced = Magnify(this.mcpwnx, gain)
+                commands.Add(duplex.Count != 1 ? this.interlaced = Magnify(this.mcpwnx, gain)
                     : !this.interlaced.BufferEquals(this.mcpwnx) ? this.interlaced = new Command<I.Mcpwnx>(this.mcpwnx)
                     : this.interlaced);
 

@@ -25,10 +25,10 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 			wnx.Buffer.Channel = smu.Channel;
 			wnx.Buffer.OutputMode = Wnx.OutputModes.Staircase;
 			wnx.Buffer.RangingCode = SmuVsRanging.VsAuto.Code;
-			wnx.Buffer.Start = 0;
-			wnx.Buffer.Stop = 0;
-			wnx.Buffer.Compliance = 0.1e-3;
-			wnx.Buffer.PowerCompliance = 0;
+			wnx.Buffer.Start = Default.Start;
+			wnx.Buffer.Stop = Default.Stop;
+			wnx.Buffer.Compliance = Default.Compliance;
+			wnx.Buffer.PowerCompliance = Default.PowerCompliance;
 			interlaced = new Command<Wnx>(wnx);
 		}
 
@@ -39,10 +39,10 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 			wnx.Buffer.Channel = GetUnit(x).Channel;
 			wnx.Buffer.OutputMode = Wnx.OutputModes.Staircase;
 			wnx.Buffer.RangingCode = SmuVsRanging.VsAuto.Code;
-			wnx.Buffer.Start = 0;
-			wnx.Buffer.Stop = 0;
-			wnx.Buffer.Compliance = 0.1e-3;
-			wnx.Buffer.PowerCompliance = 0;
+			wnx.Buffer.Start = Default.Start;
+			wnx.Buffer.Stop = Default.Stop;
+			wnx.Buffer.Compliance = Default.Compliance;
+			wnx.Buffer.PowerCompliance = Default.PowerCompliance;
 			interlaced = new Command<Wnx>(wnx);
 			Adopt(this, x);
 		}

@@ -323,13 +323,13 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
 		public void Confine()
 		{
-			List<ICommandCache> starser = new List<ICommandCache>();
+			List<ICommandCache> commands = new List<ICommandCache>();
 			
-			this.Start.Collect(starser);
-			this.Stop.Collect(starser);
+			this.Start.Collect(commands);
+			this.Stop.Collect(commands);
 	
 			// Only start and stop are cached; step and zero are not part of this check.
-			for(int i=0; i<starser.Count; i++) starser[i].Cache();
+			for(int i=0; i<commands.Count; i++) commands[i].Cache();
 		}
 
 		public Boolean TestStillness()
@@ -343,13 +343,13 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             ISetReader sub=null;
             xfer.IO.Get(xfer.Entry.ToString(),ref sub);
 
-            IElementReader<LimitationByPolarity> limitnoPreIo=null;
+            IElementReader<LimitationByPolarity> limitationPreIo=null;
 
-            sub.Get(xfer.Entry.LimitationByPolarity.ToString(),ref limitnoPreIo);
+            sub.Get(xfer.Entry.LimitationByPolarity.ToString(),ref limitationPreIo);
 
             // Polarity limit is applied before start and stop are read, so the loaded start and
             // stop are stored as given rather than clipped.
-            if ( null != limitnoPreIo ) this.SetLimitationByPolarity(limitnoPreIo.Read(new EnumParser<LimitationByPolarity>()));
+            if ( null != limitationPreIo ) this.SetLimitationByPolarity(limitationPreIo.Read(new EnumParser<LimitationByPolarity>()));
 
 			IElementReader<IQualifiedDouble> ovcPreIo=null;
 
@@ -422,9 +422,9 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
             if ( LimitationByPolarity.None != this.GetLimitationByPolarity() )
             {
-                IElementWriter<LimitationByPolarity> limitnoPreIo=null;
-                set.Get(xfer.Entry.LimitationByPolarity.ToString(),ref limitnoPreIo);
-                limitnoPreIo.Write(new EnumTextizer<LimitationByPolarity>(),this.GetLimitationByPolarity());
+                IElementWriter<LimitationByPolarity> limitationPreIo=null;
+                set.Get(xfer.Entry.LimitationByPolarity.ToString(),ref limitationPreIo);
+                limitationPreIo.Write(new EnumTextizer<LimitationByPolarity>(),this.GetLimitationByPolarity());
 
             }
 		}
