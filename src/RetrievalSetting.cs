@@ -40,7 +40,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         /// and <paramref name="stepping" />.
         /// </summary>
         /// <param name="sweeping">The sweeping setting of <see cref="ISweepSetting" />, which must not be <see langword="null" />.</param>
-        /// <param name="stepping">The sweeping setting of <see cref="IStepSetting" />, which must not be <see langword="null" />.</param>
+        /// <param name="stepping">The stepping setting of <see cref="IStepSetting" />, which must not be <see langword="null" />.</param>
         /// <param name="scoping">The scoping range.</param>
         /// <param name="traceable">True to indicate if the result should be returned, or false.</param>
         public RetrievalSetting(ISweepSetting sweeping, IStepSetting stepping, Range<double, double> scoping,

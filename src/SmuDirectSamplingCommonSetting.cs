@@ -70,10 +70,10 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             this.delay = Qualify(-defaultLeading); // [s].
             // With the default leading time this gives a delay of -30e-6 s and a duration of
             // 200e-6 s, so the window closes 170e-6 s after the origin.
-            this.duration = Qualify(defaultLeading + 170e-6); // [s].
+            this.duration = Qualify(defaultLeading + defaultTailing); // [s].
 
-            this.armingEventCount = 0;
-            this.armingStepCount = 0;
+            this.armingEventCount = lastSample;
+            this.armingStepCount = eachStep;
 
             this.armedIndex = new KeyValuePair<int, int>(-1, -1);
             this.armingIndex = new KeyValuePair<int, int>(-1, -1);
@@ -142,7 +142,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
                 this.triggering = triggering == null ? new NullSmuDirectSamplingTriggerOperator() : triggering;
                 // Zero stays zero so that the "LAST" choice survives a change of trigger source.
                 // Any other count is re-clipped to the new trigger's limits.
-                this.armingEventCount = this.armingEventCount == 0 ? 0 : this.triggering.ClipArmingEventCount(this.armingEventCount);
+                this.armingEventCount = this.armingEventCount == lastSample ? lastSample : this.triggering.ClipArmingEventCount(this.armingEventCount);
                 return this;
             }
         }
@@ -248,7 +248,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             {
                 // Any nonzero request is clipped by the trigger operator. Zero is kept as the
                 // "LAST" alias.
-                this.armingEventCount = value == 0 ? 0 : this.triggering.ClipArmingEventCount(value);
+                this.armingEventCount = value == lastSample ? lastSample : this.triggering.ClipArmingEventCount(value);
             }
         }
 
@@ -257,7 +257,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             get
             {
                 // Resolves the "LAST" alias (0) to a real count taken from the trigger operator.
-                return this.armingEventCount == 0 ? this.triggering.GetLastArmingEventCount() : this.armingEventCount;
+                return this.armingEventCount == lastSample ? this.triggering.GetLastArmingEventCount() : this.armingEventCount;
             }
         }
 
@@ -335,7 +335,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
         void SetArmingEventCount(IQualifiedDouble value)
         {
-            ArmingEventCountSetting = value == null ? 0 : (int)value.Value;
+            ArmingEventCountSetting = value == null ? lastSample : (int)value.Value;
 
             var channels = Enumerate();
 
@@ -360,7 +360,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         {
             // A null value maps to 0, which means "EACH". The value is cast to int and then
             // clipped by the trigger operator.
-            ArmingStepCountSetting = value == null ? 0 : (int)value.Value;
+            ArmingStepCountSetting = value == null ? eachStep : (int)value.Value;
         }
 
         IQualifiedDouble[] GetArmingStepCounts()
@@ -393,20 +393,20 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
             // Zero ("LAST") is preserved. Otherwise the setting becomes the largest count that any
             // enabled channel reports.
-            if (ForEachEnabled(channels, (channel) => { var operation = channel.Operation; if (level < operation.ArmingEventCount) level = operation.ArmingEventCount; })) ArmingEventCountSetting = ArmingEventCountSetting == 0 ? 0 : level;
+            if (ForEachEnabled(channels, (channel) => { var operation = channel.Operation; if (level < operation.ArmingEventCount) level = operation.ArmingEventCount; })) ArmingEventCountSetting = ArmingEventCountSetting == lastSample ? lastSample : level;
         }
 
         void Level(IList<ISmuDirectSamplingOperator> channels)
         {
             var delay = Invert(this.timing.SamplingOrigin);
             var duration = Qualify(0);
-            var armingEventCount = 0; // lastSample.
+            var armingEventCount = lastSample;
 
             if (ForEachEnabled(channels, (channel) => { LevelByRhs(ref delay, channel.Setting.Delay); LevelByRhs(ref duration, channel.Setting.Duration); var operation = channel.Operation; if (armingEventCount < operation.ArmingEventCount) armingEventCount = operation.ArmingEventCount; }))
             {
                 this.delay = delay;
                 this.duration = duration;
-                ArmingEventCountSetting = ArmingEventCountSetting == 0 ? 0 : armingEventCount;
+                ArmingEventCountSetting = ArmingEventCountSetting == lastSample ? lastSample : armingEventCount;
             }
         }
 
@@ -484,7 +484,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
             // A step count of 0 arms on every step. Otherwise only the secondary step whose
             // one-based index equals the count is armed.
-            return count == 0 || this.triggering.StepIndex + 1 == ArmingStepCountSetting;
+            return count == eachStep || this.triggering.StepIndex + 1 == ArmingStepCountSetting;
         }
 
         void Unarm(IList<ISmuDirectSamplingOperator> channels)

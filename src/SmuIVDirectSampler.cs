@@ -393,9 +393,9 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
             // Units without direct sampling get a null sampler instead of a real one, so callers
             // need not check support themselves.
             if (!unit.ThrowForNull().Traits.SupportingDirectSampling) {
-                return new NullSmuDirectSampler().Cast<ISmuDirectSampler>();
+                return new NullSmuDirectSampler();
             }
-            return new SmuIVDirectSampler(context, unit).Cast<ISmuDirectSampler>();
+            return new SmuIVDirectSampler(context, unit);
         }
 
     }
@@ -404,9 +404,9 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
 
         ISmuDirectSampler ISmuDirectSamplerFactory.Create(ISetupContext context, Smu unit) {
             if (!unit.ThrowForNull().Traits.SupportingDirectSampling) {
-                return new NullSmuDirectSampler().Cast<ISmuDirectSampler>();
+                return new NullSmuDirectSampler();
             }
-            return new SmuVIDirectSampler(context, unit).Cast<ISmuDirectSampler>();
+            return new SmuVIDirectSampler(context, unit);
         }
 
     }

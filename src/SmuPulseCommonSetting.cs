@@ -290,7 +290,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
 		public void PresetAdcSetting() {
 			// Hands the context a clone so later edits to this aperture buffer do not change the
 			// preset.
-			base.Context.HsAdcSetting = (AitHs)Typesafe.Clone(this.ait.Buffer);
+			base.Context.HsAdcSetting = Typesafe.Clone(this.ait.Buffer);
 		}
 
 		public void PresetMonitorChannels(Channel[] channels) {
@@ -433,7 +433,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
 		private IQualifiedDouble GetActualApertureDelay() {
 			// A delay of 0 means auto, so the actual delay is derived from the aperture ending at
 			// the earliest peak end, e.g. peak end 100 us with aperture 20 us gives 80 us.
-			if (MeasurementDelaySetting != (double)0)
+			if (MeasurementDelaySetting != 0)
 				return Qualify(this.MeasurementDelaySetting, this.measurementDelayTraits.Resolution); //Common
 			return Qualify(this.PredicateFirstPeakEnd() - this.ApertureTimeSetting, this.measurementDelayTraits.Resolution); //Common
 		}
@@ -441,7 +441,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
 		#region.Actual Aperture End
 
 		private IQualifiedDouble GetActualApertureEnd() {
-			if (MeasurementDelaySetting != (double)0)
+			if (MeasurementDelaySetting != 0)
 				return Qualify(this.MeasurementDelaySetting + this.ApertureTimeSetting, this.measurementDelayTraits.Resolution); //Common
 			return Qualify(this.PredicateFirstPeakEnd(), this.measurementDelayTraits.Resolution); //Common
 		}
@@ -449,27 +449,27 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
 		#region.First Peak Start
 
 		private IQualifiedDouble GetFirstPeakStart() {
-			double num1;
-			if ((double)0 == this.MeasurementDelaySetting)
-				num1 = this.PredicateFirstPeakEnd() - this.ApertureTimeSetting; //Common
+			double apertureStart;
+			if (0 == this.MeasurementDelaySetting)
+				apertureStart = this.PredicateFirstPeakEnd() - this.ApertureTimeSetting; //Common
 			else
-				num1 = this.MeasurementDelaySetting;
+				apertureStart = this.MeasurementDelaySetting;
 			// Widened to include the earliest channel peak start, so the window covers both the
 			// aperture and every peak.
-			return Qualify(Math.Min(num1, this.PredicateFirstPeakStart()), this.measurementDelayTraits.Resolution); //Common
+			return Qualify(Math.Min(apertureStart, this.PredicateFirstPeakStart()), this.measurementDelayTraits.Resolution); //Common
 		}
 		#endregion
 		#region.Last Peak End
 
 		private IQualifiedDouble GetLastPeakEnd() {
-			double num1;
-			if ((double)0 == this.MeasurementDelaySetting)
-				num1 = this.PredicateFirstPeakEnd(); //Common
+			double apertureEnd;
+			if (0 == this.MeasurementDelaySetting)
+				apertureEnd = this.PredicateFirstPeakEnd(); //Common
 			else
-				num1 = this.MeasurementDelaySetting + this.ApertureTimeSetting; //Common
+				apertureEnd = this.MeasurementDelaySetting + this.ApertureTimeSetting; //Common
 			// Peak ends equal to double.MaxValue are treated as unset and skipped in the
 			// predicate.
-			return Qualify(Math.Max(num1, this.PredicateLastPeakEnd()), this.measurementDelayTraits.Resolution); //Common
+			return Qualify(Math.Max(apertureEnd, this.PredicateLastPeakEnd()), this.measurementDelayTraits.Resolution); //Common
 		}
 		#endregion
 		#region.Aperture Delay
@@ -648,7 +648,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest {
 			return min;
 		}
 
-		// Fetches minimum value among peak starts of all measurements.
+		// Fetches minimum value among peak starts of enabled measurements.
 		private double PredicateFirstPeakStart() {
 			// With no usable peak starts this stays at double.MaxValue, so Math.Min in
 			// GetFirstPeakStart picks the aperture start.

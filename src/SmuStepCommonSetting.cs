@@ -191,7 +191,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
         private static IQualifiedDouble[] GetApertureTimes()
         {
-            var times = new IQualifiedDouble[]
+            return new IQualifiedDouble[]
             {
                 new FullScaleQualifiedDouble(10u.Micro().Second()),
                 new FullScaleQualifiedDouble(20u.Micro().Second()),
@@ -205,13 +205,11 @@ namespace Agilent.B1500.Test.Methods.TracerTest
                 new FullScaleQualifiedDouble(10.Milli().Second()),
                 new FullScaleQualifiedDouble(20.Milli().Second())
             };
-
-            return times;
         }
 
         private static IQualifiedDouble[] GetStepTimes()
         {
-            var times = new IQualifiedDouble[]
+            return new IQualifiedDouble[]
             {
                 new FullScaleQualifiedDouble(500u.Micro().Second()),
                 new FullScaleQualifiedDouble(1.Milli().Second()),
@@ -220,8 +218,6 @@ namespace Agilent.B1500.Test.Methods.TracerTest
                 new FullScaleQualifiedDouble(10.Milli().Second()),
                 new FullScaleQualifiedDouble(20.Milli().Second())
             };
-
-            return times;
         }
 
         /// <summary>

@@ -65,8 +65,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         {
             // Voltage decoder before current; this order differs from the one in the channel
             // setting and must match this reader's data layout.
-            var decoders = new[] { CreateVmDataDecoder(smu), CreateImDataDecoder(smu) };
-            return decoders;
+            return new[] { CreateVmDataDecoder(smu), CreateImDataDecoder(smu) };
         }
     }
 }

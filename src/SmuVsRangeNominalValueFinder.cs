@@ -33,9 +33,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
                     range = traits.GetVsRange(SmuVsRanging.VsAuto, value + (range.AbsMaxValue - range.NominalValue));
                 }
 
-                var findValue = range.NominalValue;
-
-                return findValue;
+                return range.NominalValue;
             }
             catch
             {
