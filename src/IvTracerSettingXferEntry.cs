@@ -188,8 +188,8 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             public StepCommonEntry(string id)
                 : base(id)
             {
-                // Both step entries use the same ID names as the pulse-common timing entries, and
-                // they stay distinct only through their parent ID.
+                // MeasurementTime is also an ID of the pulse-common timing entries; the two stay
+                // distinct only through their parent ID.
                 MeasurementTime = new UnitaryXferEntry("MeasurementTime");
                 StepTime = new UnitaryXferEntry("StepTime");
             }

@@ -35,7 +35,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             int sgnba = Math.Sign(b - a); if (sgnba == 0)
             {
                 int sgnab = Math.Sign(a + b);
-                return sgnab == 0 ? a = -1.0 * (b = 1.0) : a = -1.0 * (b = Math.Abs(a));
+                return sgnab == 0 ? a = -1.0 * (b = LinearScalingFallback.Maximum) : a = -1.0 * (b = Math.Abs(a));
             }
             return Double.NaN;
         }
@@ -53,7 +53,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
                         if (sgn0ab == 0)
                         {
                             // Both ends zero become 0.001..1 with the ratio of 1000.
-                            return a = (b = 1.0) / LogScalingFallback.RangingRatio;
+                            return a = (b = LogScalingFallback.Maximum) / LogScalingFallback.RangingRatio;
                         }
                         int sgn00a = Math.Sign(a);
                         // One end zero takes the other end divided by 1000, e.g. 0..5 becomes
@@ -66,8 +66,8 @@ namespace Agilent.B1500.Test.Methods.TracerTest
                     return Math.Abs(a) > Math.Abs(b) ? b = a / LogScalingFallback.RangingRatio : a = b / LogScalingFallback.RangingRatio;
                 default:
                     {
-                        int sgnea = Math.Sign(b - a);
-                        if (sgnea == 0)
+                        int sgnba = Math.Sign(b - a);
+                        if (sgnba == 0)
                         {
                             // Equal nonzero ends are spread apart by the same ratio toward zero,
                             // e.g. 2..2 becomes 0.002..2 and -2..-2 becomes -2..-0.002.

@@ -79,28 +79,28 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             reader.Get(entry.ToString(), ref read);
             // The value passed in is not used; the result is whatever the parser reads from the
             // entry.
-            return value = read.Read(new DescriptorNameParser());
+            return read.Read(new DescriptorNameParser());
         }
 
         private static PhysicalUnit Read(ISetReader reader, UnitaryXferEntry entry, PhysicalUnit value)
         {
             IElementReader<PhysicalUnit> read = null;
             reader.Get(entry.ToString(), ref read);
-            return value = read.Read(new PhysicalUnitParser());
+            return read.Read(new PhysicalUnitParser());
         }
 
         private static ScopeScale Read(ISetReader reader, UnitaryXferEntry entry, ScopeScale value)
         {
             IElementReader<ScopeScale> read = null;
             reader.Get(entry.ToString(), ref read);
-            return value = read.Read(new EnumParser<ScopeScale>());
+            return read.Read(new EnumParser<ScopeScale>());
         }
 
         private static double Read(ISetReader reader, UnitaryXferEntry entry, double value)
         {
             IElementReader<double> read = null;
             reader.Get(entry.ToString(), ref read);
-            return value = read.Read(new DoubleParser());
+            return read.Read(new DoubleParser());
         }
 
         private static void Write(ISetWriter writer, UnitaryXferEntry entry, IDescriptor value)

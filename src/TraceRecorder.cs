@@ -21,7 +21,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         private Stopwatch timer;
 
 
-        private KeyValuePair<ServiceInterface.TraceTrackKey, ServiceInterface.ExtendedSample<IQualifiedDouble>[][]> tracked;
+        private KeyValuePair<ServiceInterface.TraceTrackKey, ServiceInterface.ExtendedSample<IQualifiedDouble>[][]> lastTrack;
 
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             this.recording = true;
             this.interval = TimeSpan.Zero;
             this.timer = new Stopwatch();
-            this.tracked = TraceTracker.CreateEmptyTrack();
+            this.lastTrack = TraceTracker.CreateEmptyTrack();
         }
 
         public Boolean Recording
@@ -56,12 +56,12 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
         public KeyValuePair<ServiceInterface.TraceTrackKey, ServiceInterface.ExtendedSample<IQualifiedDouble>[][]> GetLastTrack()
         {
-            lock (sync) { return this.tracked; }
+            lock (sync) { return this.lastTrack; }
         }
 
         public void SetLastTrack(KeyValuePair<ServiceInterface.TraceTrackKey, ServiceInterface.ExtendedSample<IQualifiedDouble>[][]> track)
         {
-            lock (sync) { this.tracked = track; }
+            lock (sync) { this.lastTrack = track; }
         }
 
 
@@ -86,7 +86,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             {
                 // The last track is always updated, even when the interval or the recording flag
                 // skips tracking.
-                this.tracked = CreateTrack(key,
+                this.lastTrack = CreateTrack(key,
 
                     Typesafe.ThrowForNull<SortedList<Int32, InterlacedList<ServiceInterface.ExtendedSample<IQualifiedDouble>>>>(traces)
                 );
@@ -100,7 +100,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
                     timer.Reset();
                     timer.Start();
 
-                    TrackTraces(this.tracked);
+                    TrackTraces(this.lastTrack);
                 }
             }
         }
@@ -109,8 +109,8 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         {
             lock (sync)
             {
-                // Merging into itself would lock nothing new but duplicate tracks, so it is
-                // skipped.
+                // Merging into itself would never end, as each track moved lands in the same list,
+                // so it is skipped.
                 if (ReferenceEquals(this, mergee)) { return; }
 
                 MergeTracks(Typesafe.ThrowForNull<TraceRecorder>(mergee));

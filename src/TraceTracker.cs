@@ -145,7 +145,8 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         {
             lock (sync)
             {
-                // Merging into itself would move its tracks and then clear them, so it is skipped.
+                // Merging into itself would never end, as each track moved lands in the same list, so
+                // it is skipped.
                 if (ReferenceEquals(this, mergee))
                     return;
 
@@ -203,7 +204,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
         private void ResizeTracks()
         {
-            // Trims from the tail until Count is no more than the depth. Example: 12 tracks at
+            // Trims at RemovalIndex until Count is no more than the depth. Example: 12 tracks at
             // depth 10 lose the two oldest.
             for (int trimCount = tracks.Count - depth.Value; trimCount > 0; --trimCount)
                 tracks.RemoveAt(RemovalIndex);

@@ -234,9 +234,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
         private static void Transcribe(ServiceInterface.ScopeScale scale, Analysis.Methods.AxisSetup setup)
         {
-            ServiceInterface.ScopeScale tracked = scale;
-
-            switch (tracked)
+            switch (scale)
             {
                 // Only Logarithm maps to a log axis; every other scale becomes linear.
                 case ServiceInterface.ScopeScale.Logarithm:
