@@ -55,7 +55,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
     IIvTracer<System.Double, System.Double> ServiceType.Tracer { get { return tracer; } }
 
     /// <summary>
-    /// Gets the tracer the IV trace setup object.
+    /// Gets the tracer of the IV trace setup object.
     /// </summary>
     [XmlIgnore]
     public IvTracer Tracer { get { return tracer; } }

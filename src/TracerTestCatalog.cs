@@ -53,13 +53,13 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             Throw.ForNull(envelope);
             try
             {
-                Agilent.B1500.Transport.TracerTestSetup draft = null;
-                envelope.GetSetup(ref draft);
-                if (draft == null)
+                Agilent.B1500.Transport.TracerTestSetup package = null;
+                envelope.GetSetup(ref package);
+                if (package == null)
                     return null;
                 for (int i = 0; i < this.providers.Length; i++)
                 {
-                    TracerTestSetup setup = providers[i].CreateSetup(envelope.Title, draft);
+                    TracerTestSetup setup = providers[i].CreateSetup(envelope.Title, package);
                     if (setup != null)
                     {
                         setup.Profile.Name = envelope.Title;

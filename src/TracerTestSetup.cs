@@ -109,12 +109,12 @@ namespace Agilent.B1500.Test.Methods.TracerTest
     {
       try
       {
-        Transport.TracerTestSetup outerSetup = null;
-        Typesafe.ThrowForNull(envelope).GetSetup(ref outerSetup);
-        // GetSetup leaves outerSetup null when the envelope holds another kind of setup.
-        if (outerSetup == null) throw new ArgumentException("Package is not for Tracer Test Setup.");
+        Transport.TracerTestSetup package = null;
+        Typesafe.ThrowForNull(envelope).GetSetup(ref package);
+        // GetSetup leaves package null when the envelope holds another kind of setup.
+        if (package == null) throw new ArgumentException("Package is not for Tracer Test Setup.");
         SecureProfile().Name = envelope.Title;
-        Read(outerSetup.ParameterSet);
+        Read(package.ParameterSet);
       }
       catch (NlsException e) { throw new PackageImportFailureException(envelope.Title, e); }
       catch (System.SystemException e) { throw new PackageImportFailureException(envelope.Title, e); }
@@ -160,7 +160,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
     protected abstract KeyValuePair<TraceTrackKey, ExtendedSample<DataModels.IQualifiedDouble>[][]> GetTracked();
     protected abstract void Track(KeyValuePair<TraceTrackKey, ExtendedSample<DataModels.IQualifiedDouble>[][]> track);
     protected abstract TraceTracking QueryTracking();
-    protected abstract void ApplyTracking(TraceTracking tracing);
+    protected abstract void ApplyTracking(TraceTracking tracking);
 
     #endregion // Inheriting
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 using System.Collections.Generic;
 
 namespace Agilent.B1500.Test.Methods.TracerTest
@@ -36,17 +35,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             }
             catch (Exception ex)
             {
-                throw new ArgumentException(
-
-                    new StringBuilder()
-
-
-                        .Append("Retrieval failure of Tracer Test Setup templates.")
-
-
-                        .ToString()
-
-                , ex);
+                throw new ArgumentException("Retrieval failure of Tracer Test Setup templates.", ex);
             }
         }
 
@@ -74,11 +63,11 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         /// Only subfolders listed in the root index are kept, in index order; unlisted folders are
         /// ignored.
         /// </summary>
-        private static IList<KeyValuePair<String, IList<String>>> RetrieveMaps(DirectoryInfo pivot)
+        private static IList<KeyValuePair<String, IList<String>>> RetrieveMaps(DirectoryInfo directory)
         {
-            IList<String> entries = TracerTestSetupTemplateRetriever.ReadIndex(pivot);
+            IList<String> entries = TracerTestSetupTemplateRetriever.ReadIndex(directory);
 
-            DirectoryInfo[] subdirectories = pivot.GetDirectories();
+            DirectoryInfo[] subdirectories = directory.GetDirectories();
 
 
             SortedList<Int32, KeyValuePair<String, IList<String>>> keySorted
@@ -105,11 +94,11 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         /// Only files listed in the folder's index are kept, in index order, with their extensions
         /// removed.
         /// </summary>
-        private static KeyValuePair<String, IList<String>> RetrieveMap(DirectoryInfo pivot)
+        private static KeyValuePair<String, IList<String>> RetrieveMap(DirectoryInfo directory)
         {
-            IList<String> entries = TracerTestSetupTemplateRetriever.ReadIndex(pivot);
+            IList<String> entries = TracerTestSetupTemplateRetriever.ReadIndex(directory);
 
-            FileInfo[] subfiles = pivot.GetFiles();
+            FileInfo[] subfiles = directory.GetFiles();
 
 
             SortedList<Int32, String> keySorted
@@ -129,7 +118,7 @@ namespace Agilent.B1500.Test.Methods.TracerTest
             }
 
 
-            return new KeyValuePair<String, IList<String>>(pivot.Name, keySorted.Values);
+            return new KeyValuePair<String, IList<String>>(directory.Name, keySorted.Values);
         }
 
 
@@ -139,11 +128,11 @@ namespace Agilent.B1500.Test.Methods.TracerTest
 
 
             // A missing index yields an empty list, so that folder contributes no entries.
-            FileInfo support = new FileInfo(Path.Combine(directory.FullName, IndexFileName));
+            FileInfo indexFile = new FileInfo(Path.Combine(directory.FullName, IndexFileName));
 
-            if (support.Exists) {
+            if (indexFile.Exists) {
 
-                using (TextReader reader = support.OpenText()) {
+                using (TextReader reader = indexFile.OpenText()) {
 
                     for (String line = null; (line = reader.ReadLine()) != null; ) {
 

@@ -43,9 +43,9 @@ namespace Agilent.B1500.Test.Methods.TracerTest
         /// </summary>
         public static T ThrowForNotBindable<T>(T x) where T : ModuleBinding
         {
-            T t = ThrowForNull<T>(x);
+            ThrowForNull<T>(x);
 
-            if (!t.IsBindable) { throw new ArgumentException(); }
+            if (!x.IsBindable) { throw new ArgumentException(); }
 
             return x;
         }
