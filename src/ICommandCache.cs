@@ -1,8 +1,3 @@
-using Agilent.B1500.DataModels;
-using System.Collections.Generic;
-using Agilent.B1500.Instrumentation.Models.AgB1500A.Intrinsics;
-using Agilent.B1500.Instrumentation.Models.AgB1500A.Primitives.ServiceInterface;
-
 namespace Agilent.B1500.Test.Methods.TracerTest
 {
     /// <summary>
